@@ -1,0 +1,7 @@
+namespace MuckUpgradeBuildings
+{
+    class HammerPatches
+    {
+        public static int buildHammerID;
+    }
+}
