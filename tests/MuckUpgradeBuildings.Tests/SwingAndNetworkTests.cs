@@ -38,7 +38,7 @@ namespace MuckUpgradeBuildings.Tests
         public void TheServerDropsAPacketFromAClientWithoutPlayer()
         {
             int wall = Place("wall");
-            Run("give 2 Birch Wood");
+            Run("give 2 Birch Wood", "network host"); // over TCP the server sends to every client, with a player or not
             PlayerManager player = Server.clients[1].player;
             Server.clients[1].player = null;
             try
@@ -48,6 +48,7 @@ namespace MuckUpgradeBuildings.Tests
             finally
             {
                 Server.clients[1].player = player;
+                Run("network steam");
             }
             Assert.Equal(100, Hitable(wall).maxHp);
         }
