@@ -280,16 +280,47 @@ public class Chest : MonoBehaviour
     public int id;
     public InventoryItem[] cells;
 
+    protected bool processing;
+    protected float currentProcessTime;
+    protected float timeToProcess;
+
     public virtual void UpdateCraftables() { }
+
+    // The game's plain processing, shared by furnaces and cauldrons; each declares its own methods, which the plug-in patches.
+    protected void Process(bool canProcess, System.Action processItem)
+    {
+        if (!processing)
+        {
+            return;
+        }
+        if (!canProcess)
+        {
+            processing = false;
+            return;
+        }
+        currentProcessTime += Time.deltaTime;
+        if (currentProcessTime >= timeToProcess)
+        {
+            currentProcessTime = 0f;
+            processItem();
+        }
+    }
+
+    protected void BurnFuel(InventoryItem fuelItem)
+    {
+        if (++fuelItem.fuel.currentUses >= fuelItem.fuel.maxUses)
+        {
+            fuelItem.fuel.currentUses = 0;
+            ClientSend.ChestUpdate(id, 0, fuelItem.amount > 1 ? fuelItem.id : -1, fuelItem.amount - 1);
+        }
+    }
+
+    protected void AddOutput(int cell, int itemId) => ClientSend.ChestUpdate(id, cell, itemId, (cells[cell] == null ? 0 : cells[cell].amount) + 1);
 }
 
 // Cells: 0 fuel, 1 ore, 2 bars.
 public class FurnaceSync : Chest
 {
-    private bool processing;
-    private float currentProcessTime;
-    private float timeToProcess;
-
     public FurnaceSync() { cells = new InventoryItem[3]; }
 
     public bool CanProcess() => cells[0] != null && cells[1] != null && cells[1].processable && (cells[2] == null || cells[2].id == cells[1].processedItem.id);
@@ -310,24 +341,7 @@ public class FurnaceSync : Chest
         timeToProcess = cells[1].processTime / cells[0].fuel.speedMultiplier;
     }
 
-    public void Update()
-    {
-        if (!processing)
-        {
-            return;
-        }
-        if (!CanProcess())
-        {
-            processing = false;
-            return;
-        }
-        currentProcessTime += Time.deltaTime;
-        if (currentProcessTime >= timeToProcess)
-        {
-            currentProcessTime = 0f;
-            ProcessItem();
-        }
-    }
+    public void Update() => Process(CanProcess(), ProcessItem);
 
     public void ProcessItem()
     {
@@ -338,27 +352,16 @@ public class FurnaceSync : Chest
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public void UseFuel(InventoryItem fuelItem)
-    {
-        if (++fuelItem.fuel.currentUses >= fuelItem.fuel.maxUses)
-        {
-            fuelItem.fuel.currentUses = 0;
-            ClientSend.ChestUpdate(id, 0, fuelItem.amount > 1 ? fuelItem.id : -1, fuelItem.amount - 1);
-        }
-    }
+    public void UseFuel(InventoryItem fuelItem) => BurnFuel(fuelItem);
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public void AddMaterial(InventoryItem item, int processedItemId) =>
-        ClientSend.ChestUpdate(id, 2, processedItemId, (cells[2] == null ? 0 : cells[2].amount) + 1);
+    public void AddMaterial(InventoryItem item, int processedItemId) => AddOutput(2, processedItemId);
 }
 
 // Cells: 0 fuel, 1 to 4 ingredients, 5 result.
 public class CauldronSync : Chest
 {
     public InventoryItem[] recipes = new InventoryItem[0];
-    private bool processing;
-    private float currentProcessTime;
-    private float timeToProcess;
 
     public CauldronSync() { cells = new InventoryItem[6]; }
 
@@ -379,24 +382,7 @@ public class CauldronSync : Chest
         }
     }
 
-    public void Update()
-    {
-        if (!processing)
-        {
-            return;
-        }
-        if (CanProcess() == null)
-        {
-            processing = false;
-            return;
-        }
-        currentProcessTime += Time.deltaTime;
-        if (currentProcessTime >= timeToProcess)
-        {
-            currentProcessTime = 0f;
-            ProcessItem();
-        }
-    }
+    public void Update() => Process(CanProcess() != null, ProcessItem);
 
     public void ProcessItem()
     {
@@ -420,18 +406,10 @@ public class CauldronSync : Chest
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public void UseFuel(InventoryItem fuelItem)
-    {
-        if (++fuelItem.fuel.currentUses >= fuelItem.fuel.maxUses)
-        {
-            fuelItem.fuel.currentUses = 0;
-            ClientSend.ChestUpdate(id, 0, fuelItem.amount > 1 ? fuelItem.id : -1, fuelItem.amount - 1);
-        }
-    }
+    public void UseFuel(InventoryItem fuelItem) => BurnFuel(fuelItem);
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public void AddMaterial(InventoryItem item, int processedItemId) =>
-        ClientSend.ChestUpdate(id, 5, processedItemId, (cells[5] == null ? 0 : cells[5].amount) + 1);
+    public void AddMaterial(InventoryItem item, int processedItemId) => AddOutput(5, processedItemId);
 }
 
 public class FurnaceUI : MonoBehaviour
