@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using UnityEngine;
 using Xunit;
 
 // Patches are applied once per process: all tests share one game, started as the host program starts it, and run one at a time.
@@ -13,7 +14,12 @@ namespace MuckUpgradeBuildings.Tests
     {
         public const string OnUpgrade = "mouse 1500 800", OnRepair = "mouse 1500 200", OnDestroy = "mouse 200 200", OnCancel = "mouse 200 800";
         private static readonly Game game = new Game();
-        public static readonly string StartOutput = Capture(game.Start);
+        public static readonly string StartOutput;
+
+        // A static constructor: the game starts before any of this class's members is first used.
+        static HostGame() => StartOutput = Capture(game.Start);
+
+        public static Transform CanvasTransform => UiController.Instance.canvas.transform;
 
         private static string Capture(Action action)
         {

@@ -30,7 +30,7 @@ namespace MuckUpgradeBuildings.Tests
             Assert.Equal(14, start.Split('\n').Count(l => l.Contains("Added item")));
             Assert.Equal(obamium + 100, Count("Obamium bar"));
 
-            Transform canvas = UiController.Instance.canvas.transform;
+            Transform canvas = CanvasTransform;
             int menus = canvas.childCount;
             Run("/test");
             Assert.Equal(menus + 1, canvas.childCount);

@@ -24,7 +24,7 @@ namespace MuckUpgradeBuildings.Tests
         [Fact]
         public void TheUpgradeMenuJoinsTheCanvasHiddenWithItsFourOptions()
         {
-            Transform menu = UiController.Instance.canvas.transform.GetChild(0);
+            Transform menu = CanvasTransform.GetChild(0);
             Assert.Equal("UpgradeMenu", menu.gameObject.name);
             Assert.NotNull(menu.GetComponent<MenuScript>());
             Assert.False(menu.gameObject.activeSelf);
