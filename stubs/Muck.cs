@@ -311,9 +311,12 @@ public class Chest : MonoBehaviour
         if (++fuelItem.fuel.currentUses >= fuelItem.fuel.maxUses)
         {
             fuelItem.fuel.currentUses = 0;
-            ClientSend.ChestUpdate(id, 0, fuelItem.amount > 1 ? fuelItem.id : -1, fuelItem.amount - 1);
+            Take(0, 1);
         }
     }
+
+    // Takes some of a cell's items; the cell empties when none are left.
+    protected void Take(int cell, int count) => ClientSend.ChestUpdate(id, cell, cells[cell].amount > count ? cells[cell].id : -1, cells[cell].amount - count);
 
     protected void AddOutput(int cell, int itemId) => ClientSend.ChestUpdate(id, cell, itemId, (cells[cell] == null ? 0 : cells[cell].amount) + 1);
 }
@@ -346,7 +349,7 @@ public class FurnaceSync : Chest
     public void ProcessItem()
     {
         InventoryItem ore = cells[1];
-        ClientSend.ChestUpdate(id, 1, ore.amount > 1 ? ore.id : -1, ore.amount - 1);
+        Take(1, 1);
         UseFuel(cells[0]);
         AddMaterial(ore, ore.processedItem.id);
     }
@@ -397,7 +400,7 @@ public class CauldronSync : Chest
                 {
                     int taken = System.Math.Min(left, cell.amount);
                     left -= taken;
-                    ClientSend.ChestUpdate(id, i, cell.amount > taken ? cell.id : -1, cell.amount - taken);
+                    Take(i, taken);
                 }
             }
         }

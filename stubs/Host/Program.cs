@@ -119,11 +119,12 @@ public class Game
         GameObject structure = new GameObject(kind);
         structure.transform.position = new Vector3(20f * id, 0f, 0f);
         structure.SetActive(false);
-        HitableResource hitable = kind == "furnace" || kind == "cauldron" ? structure.AddComponent<HitableChest>() : structure.AddComponent<HitableTree>();
+        bool chest = kind == "furnace" || kind == "cauldron";
+        HitableResource hitable = chest ? structure.AddComponent<HitableChest>() : structure.AddComponent<HitableTree>();
         hitable.id = id;
         hitable.hp = hitable.maxHp = 100;
         hitable.numberFx = numberFx;
-        hitable.compatibleItem = kind == "furnace" || kind == "cauldron" ? InventoryItem.ItemType.Pickaxe : InventoryItem.ItemType.Axe;
+        hitable.compatibleItem = chest ? InventoryItem.ItemType.Pickaxe : InventoryItem.ItemType.Axe;
         hitable.dropItem = Find(kind == "furnace" ? "Furnace" : kind == "cauldron" ? "Cauldron" : "Wood");
         switch (kind)
         {
@@ -245,13 +246,17 @@ public class Game
                 Console.WriteLine($"{id} is gone");
                 tints.Remove(id);
             }
-            else if (structure.GetComponent<Renderer>().material.color.r != tints[id])
+            else
             {
-                Console.WriteLine($"tint {id}: {tints[id] = structure.GetComponent<Renderer>().material.color.r}");
+                float tint = structure.GetComponent<Renderer>().material.color.r;
+                if (tint != tints[id])
+                {
+                    Console.WriteLine($"tint {id}: {tints[id] = tint}");
+                }
             }
         }
     }
 
-    public static string OptionText(MenuScript menu, int option) =>
+    private static string OptionText(MenuScript menu, int option) =>
         menu.transform.GetChild(option).GetChild(0).GetChild(2).GetComponent<UnityEngine.UI.Text>().text;
 }
