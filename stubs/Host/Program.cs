@@ -171,7 +171,7 @@ public class Game
                             Console.WriteLine($"tab {tab}: " + string.Join(", ", crafting.tabs[tab].items.Select(i => i.name + string.Concat(i.requirements.Select(r => $" ({r.amount} {r.item.name})")))));
                         }
                         break;
-                    case "equip": useInventory.SetWeapon(Find(rest(1))); break;
+                    case "equip": useInventory.SetWeapon(words.Length > 1 ? Find(rest(1)) : null); break;
                     case "place": Console.WriteLine($"{words[1]} {Spawn(words[1])}"); break;
                     case "look":
                         bool found = ResourceManager.Instance.list.TryGetValue(int.Parse(words[1]), out GameObject target);

@@ -1,3 +1,4 @@
+using UnityEngine;
 using Xunit;
 using static MuckUpgradeBuildings.Tests.HostGame;
 
@@ -15,8 +16,14 @@ namespace MuckUpgradeBuildings.Tests
             Run("give 1 Wood", "swing");
             Assert.Equal(70, Hitable(wall).hp);
             Assert.Equal(0, Count("Wood"));
+            int behind = Place("wall"); // a damaged wall just behind: the swing reaches both, and only the nearest is repaired
+            ResourceManager.Instance.list[behind].transform.position = ResourceManager.Instance.list[wall].transform.position + Vector3.forward * 2f;
+            Run($"damage {behind} 50", "give 2 Wood", "look " + wall, "swing");
+            Assert.Equal((100, 50, 1), (Hitable(wall).hp, Hitable(behind).hp, Count("Wood")));
             Run("equip Rock Axe", "swing");
-            Assert.True(Hitable(wall).hp < 70);
+            Assert.True(Hitable(wall).hp < 100);
+            Run("equip", "swing"); // holding nothing: the game's own hit
+            Assert.True(Hitable(wall).hp < 90);
         }
 
         [Fact]

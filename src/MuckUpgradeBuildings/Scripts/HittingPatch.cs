@@ -18,7 +18,7 @@ namespace MuckUpgradeBuildings
         [HarmonyPrefix]
         private static bool UseHitboxPrefix(HitBox __instance)
         {
-            if(currentItem.id != HammerPatches.buildHammerID)
+            if(currentItem == null || currentItem.id != HammerPatches.buildHammerID)
             {
                 return true;
             }
@@ -70,6 +70,7 @@ namespace MuckUpgradeBuildings
                             }
                             InventoryUI.Instance.hotbar.UpdateHotbar();
                             UpgradeClientSend.HandleRepair(upgradable.GetComponent<Hitable>().GetId());
+                            break;
                         }
                     }
                 }
