@@ -9,7 +9,7 @@ namespace MuckUpgradeBuildings
 		[HarmonyPrefix]
 		public static bool processPrefix(CauldronSync __instance, InventoryItem item, int processedItemId)
 		{
-			UpgradableCauldron componentInParent = ((Component)__instance).gameObject.GetComponentInParent<UpgradableCauldron>();
+			UpgradableCauldron componentInParent = __instance.gameObject.GetComponentInParent<UpgradableCauldron>();
 			if (__instance.cells[5] == null)
 			{
 				__instance.cells[5] = Object.Instantiate<InventoryItem>(ItemManager.Instance.allItems[processedItemId]);
@@ -27,7 +27,7 @@ namespace MuckUpgradeBuildings
 		[HarmonyPrefix]
 		public static bool updateCrafttablesPrefix(CauldronSync __instance)
 		{
-			UpgradableCauldron component = ((Component)__instance).GetComponentInParent<UpgradableCauldron>();
+			UpgradableCauldron component = __instance.GetComponentInParent<UpgradableCauldron>();
 			InventoryItem inventoryItem = __instance.CanProcess();
 			if (!component.processing && inventoryItem != null)
 			{
@@ -48,14 +48,14 @@ namespace MuckUpgradeBuildings
 		[HarmonyPrefix]
 		public static bool useFuelPrefix(CauldronSync __instance, InventoryItem fuelItem)
 		{
-			UpgradableCauldron component = ((Component)__instance).GetComponentInParent<UpgradableCauldron>();
+			UpgradableCauldron component = __instance.GetComponentInParent<UpgradableCauldron>();
 			ItemFuel fuel = fuelItem.fuel;
 			if (fuel.currentUses > 0)
 			{
 				fuel.currentUses = 0;
 			}
 			fuel.currentUses--;
-			if ((float)fuel.currentUses <= (float)(-(float)fuel.maxUses) * component.currentLevel.fuelFactor)
+			if (fuel.currentUses <= -fuel.maxUses * component.currentLevel.fuelFactor)
 			{
 				fuelItem.amount--;
 				fuel.currentUses = 0;
@@ -73,7 +73,7 @@ namespace MuckUpgradeBuildings
 		[HarmonyPrefix]
 		public static bool updatePrefix(CauldronSync __instance)
 		{
-			UpgradableCauldron component = ((Component)__instance).GetComponentInParent<UpgradableCauldron>();
+			UpgradableCauldron component = __instance.GetComponentInParent<UpgradableCauldron>();
 			if (!component.processing)
 			{
 				return false;

@@ -9,7 +9,7 @@ namespace MuckUpgradeBuildings
 		[HarmonyPrefix]
 		public static bool processPrefix(FurnaceSync __instance, InventoryItem item, int processedItemId)
 		{
-			UpgradableFurnace componentInParent = ((Component)__instance).gameObject.GetComponentInParent<UpgradableFurnace>();
+			UpgradableFurnace componentInParent = __instance.gameObject.GetComponentInParent<UpgradableFurnace>();
 			if (__instance.cells[2] == null)
 			{
 				__instance.cells[2] = Object.Instantiate<InventoryItem>(ItemManager.Instance.allItems[processedItemId]);
@@ -27,7 +27,7 @@ namespace MuckUpgradeBuildings
 		[HarmonyPrefix]
 		public static bool startProcessingPrefix(FurnaceSync __instance)
 		{
-			UpgradableFurnace component = ((Component)__instance).GetComponentInParent<UpgradableFurnace>();
+			UpgradableFurnace component = __instance.GetComponentInParent<UpgradableFurnace>();
 			component.currentFuel = __instance.cells[0];
 			component.currentMetal = __instance.cells[1];
 			ItemFuel fuel = component.currentFuel.fuel;
@@ -41,14 +41,14 @@ namespace MuckUpgradeBuildings
 		[HarmonyPrefix]
 		public static bool useFuelPrefix(FurnaceSync __instance, InventoryItem fuelItem)
 		{
-			UpgradableFurnace component = ((Component)__instance).GetComponentInParent<UpgradableFurnace>();
+			UpgradableFurnace component = __instance.GetComponentInParent<UpgradableFurnace>();
 			ItemFuel fuel = fuelItem.fuel;
 			if (fuel.currentUses > 0)
 			{
 				fuel.currentUses = 0;
 			}
 			fuel.currentUses--;
-			if ((float)fuel.currentUses <= (float)(-(float)fuel.maxUses) * component.currentLevel.fuelFactor)
+			if (fuel.currentUses <= -fuel.maxUses * component.currentLevel.fuelFactor)
 			{
 				fuelItem.amount--;
 				fuel.currentUses = 0;
@@ -66,7 +66,7 @@ namespace MuckUpgradeBuildings
 		[HarmonyPrefix]
 		public static bool updatePrefix(FurnaceSync __instance)
 		{
-			UpgradableFurnace component = ((Component)__instance).GetComponentInParent<UpgradableFurnace>();
+			UpgradableFurnace component = __instance.GetComponentInParent<UpgradableFurnace>();
 			if (!component.processing)
 			{
 				return false;

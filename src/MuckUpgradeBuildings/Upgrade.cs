@@ -73,7 +73,7 @@ namespace MuckUpgradeBuildings
 				Upgrade.upgradeAmount = upgradeCost;
 				foreach (InventoryCell inventoryCell in InventoryUI.Instance.cells)
 				{
-					if (!(inventoryCell.currentItem == null) && inventoryCell.currentItem.id == upgradeItemID && inventoryCell.currentItem.amount >= upgradeCost)
+					if (inventoryCell.currentItem != null && inventoryCell.currentItem.id == upgradeItemID && inventoryCell.currentItem.amount >= upgradeCost)
 					{
 						Upgrade.canUpgrade = true;
 						Upgrade.upgradeCell = inventoryCell;
@@ -103,7 +103,7 @@ namespace MuckUpgradeBuildings
 				Upgrade.repairAmount = repairCost;
 				foreach (InventoryCell inventoryCell2 in InventoryUI.Instance.cells)
 				{
-					if (!(inventoryCell2.currentItem == null) && inventoryCell2.currentItem.id == repairItemID && inventoryCell2.currentItem.amount >= repairCost)
+					if (inventoryCell2.currentItem != null && inventoryCell2.currentItem.id == repairItemID && inventoryCell2.currentItem.amount >= repairCost)
 					{
 						Upgrade.canRepair = true;
 						Upgrade.repairCell = inventoryCell2;

@@ -28,7 +28,7 @@ public class MenuItemScript : MonoBehaviour
     public void deselect()
     {
         hideOnUnselect.SetActive(false);
-        icon.transform.localScale = new Vector3(1f, 1f, 1f);
+        icon.transform.localScale = Vector3.one;
     }
 
     public void changeText(string text)

@@ -134,7 +134,7 @@ namespace MuckUpgradeBuildings
             Vector3 position = GameManager.players[LocalClient.instance.myId].transform.position + Vector3.up * 1.5f;
             Vector3 normalized = (position - hitable.transform.position).normalized;
             HitNumber component = UnityEngine.Object.Instantiate(hitable.numberFx, hitable.transform.position, Quaternion.identity).GetComponent<HitNumber>();
-            component.SetTextAndDir((float)(-(float)hp), normalized, HitEffect.None);
+            component.SetTextAndDir(-hp, normalized, HitEffect.None);
             TextMeshProUGUI componentInChildren = component.GetComponentInChildren<TextMeshProUGUI>();
             componentInChildren.text = "<color=green>+" + hp.ToString() + "\n<color=red>-" + getRepairCost() + " " + getRepairItem();
         }
