@@ -8,7 +8,7 @@ namespace MuckUpgradeBuildings
         //check for buildsnapping info (Structures), furnacesync (Furnaces), cauldronsync (Cauldrons)
 		[HarmonyPatch(typeof(HitableResource), nameof(HitableResource.Start))]
 		[HarmonyPostfix]
-		private static void Postfix(BuildSnappingInfo __instance)
+		private static void Postfix(HitableResource __instance)
 		{
 			GameObject obj = __instance.gameObject;
             if(obj.GetComponent<BuildSnappingInfo>() != null)
