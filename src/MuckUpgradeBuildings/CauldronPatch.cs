@@ -7,17 +7,17 @@ namespace MuckUpgradeBuildings
 	{
 		[HarmonyPatch(typeof(CauldronSync), "AddMaterial")]
 		[HarmonyPrefix]
-		public static bool processPrefix(CauldronSync __instance, InventoryItem item, int processedItemId)
+		public static bool addMaterialPrefix(CauldronSync __instance, InventoryItem item, int processedItemId)
 		{
-			UpgradableCauldron componentInParent = __instance.gameObject.GetComponentInParent<UpgradableCauldron>();
+			UpgradableCauldron cauldron = __instance.gameObject.GetComponentInParent<UpgradableCauldron>();
 			if (__instance.cells[5] == null)
 			{
 				__instance.cells[5] = Object.Instantiate<InventoryItem>(ItemManager.Instance.allItems[processedItemId]);
-				__instance.cells[5].amount = componentInParent.currentLevel.processFactor;
+				__instance.cells[5].amount = cauldron.currentLevel.processFactor;
 			}
 			else
 			{
-				__instance.cells[5].amount = __instance.cells[5].amount + componentInParent.currentLevel.processFactor;
+				__instance.cells[5].amount = __instance.cells[5].amount + cauldron.currentLevel.processFactor;
 			}
 			ClientSend.ChestUpdate(__instance.id, 5, processedItemId, __instance.cells[5].amount);
 			return false;
@@ -25,21 +25,21 @@ namespace MuckUpgradeBuildings
 
 		[HarmonyPatch(typeof(CauldronSync), "UpdateCraftables")]
 		[HarmonyPrefix]
-		public static bool updateCrafttablesPrefix(CauldronSync __instance)
+		public static bool updateCraftablesPrefix(CauldronSync __instance)
 		{
-			UpgradableCauldron component = __instance.GetComponentInParent<UpgradableCauldron>();
+			UpgradableCauldron cauldron = __instance.GetComponentInParent<UpgradableCauldron>();
 			InventoryItem inventoryItem = __instance.CanProcess();
-			if (!component.processing && inventoryItem != null)
+			if (!cauldron.processing && inventoryItem != null)
 			{
 				ItemFuel fuel = __instance.cells[0].fuel;
-				component.currentProcessTime = 0f;
-				component.timeToProcess = inventoryItem.processTime / fuel.speedMultiplier / component.currentLevel.speedFactor;
-				component.processing = true;
+				cauldron.currentProcessTime = 0f;
+				cauldron.timeToProcess = inventoryItem.processTime / fuel.speedMultiplier / cauldron.currentLevel.speedFactor;
+				cauldron.processing = true;
 			}
 			if (CauldronUI.Instance && OtherInput.Instance.currentChest == __instance)
 			{
 				CauldronUI.Instance.CopyChest(OtherInput.Instance.currentChest);
-				CauldronUI.Instance.processBar.transform.localScale = new Vector3(component.currentProcessTime / component.timeToProcess, 1f, 1f);
+				CauldronUI.Instance.processBar.transform.localScale = new Vector3(cauldron.currentProcessTime / cauldron.timeToProcess, 1f, 1f);
 			}
 			return false;
 		}
@@ -48,14 +48,14 @@ namespace MuckUpgradeBuildings
 		[HarmonyPrefix]
 		public static bool useFuelPrefix(CauldronSync __instance, InventoryItem fuelItem)
 		{
-			UpgradableCauldron component = __instance.GetComponentInParent<UpgradableCauldron>();
+			UpgradableCauldron cauldron = __instance.GetComponentInParent<UpgradableCauldron>();
 			ItemFuel fuel = fuelItem.fuel;
 			if (fuel.currentUses > 0)
 			{
 				fuel.currentUses = 0;
 			}
 			fuel.currentUses--;
-			if (fuel.currentUses <= -fuel.maxUses * component.currentLevel.fuelFactor)
+			if (fuel.currentUses <= -fuel.maxUses * cauldron.currentLevel.fuelFactor)
 			{
 				fuelItem.amount--;
 				fuel.currentUses = 0;
@@ -73,8 +73,8 @@ namespace MuckUpgradeBuildings
 		[HarmonyPrefix]
 		public static bool updatePrefix(CauldronSync __instance)
 		{
-			UpgradableCauldron component = __instance.GetComponentInParent<UpgradableCauldron>();
-			if (!component.processing)
+			UpgradableCauldron cauldron = __instance.GetComponentInParent<UpgradableCauldron>();
+			if (!cauldron.processing)
 			{
 				return false;
 			}
@@ -82,15 +82,15 @@ namespace MuckUpgradeBuildings
 			{
 				return true;
 			}
-			component.currentProcessTime += Time.deltaTime;
+			cauldron.currentProcessTime += Time.deltaTime;
 			if (CauldronUI.Instance && OtherInput.Instance.currentChest == __instance)
 			{
-				CauldronUI.Instance.processBar.transform.localScale = new Vector3(component.currentProcessTime / component.timeToProcess, 1f, 1f);
+				CauldronUI.Instance.processBar.transform.localScale = new Vector3(cauldron.currentProcessTime / cauldron.timeToProcess, 1f, 1f);
 			}
-			if (component.currentProcessTime >= component.timeToProcess)
+			if (cauldron.currentProcessTime >= cauldron.timeToProcess)
 			{
 				__instance.ProcessItem();
-				component.currentProcessTime = 0f;
+				cauldron.currentProcessTime = 0f;
 			}
 			return false;
 		}

@@ -7,17 +7,17 @@ namespace MuckUpgradeBuildings
 	{
 		[HarmonyPatch(typeof(FurnaceSync), "AddMaterial")]
 		[HarmonyPrefix]
-		public static bool processPrefix(FurnaceSync __instance, InventoryItem item, int processedItemId)
+		public static bool addMaterialPrefix(FurnaceSync __instance, InventoryItem item, int processedItemId)
 		{
-			UpgradableFurnace componentInParent = __instance.gameObject.GetComponentInParent<UpgradableFurnace>();
+			UpgradableFurnace furnace = __instance.gameObject.GetComponentInParent<UpgradableFurnace>();
 			if (__instance.cells[2] == null)
 			{
 				__instance.cells[2] = Object.Instantiate<InventoryItem>(ItemManager.Instance.allItems[processedItemId]);
-				__instance.cells[2].amount = componentInParent.currentLevel.processFactor;
+				__instance.cells[2].amount = furnace.currentLevel.processFactor;
 			}
 			else
 			{
-				__instance.cells[2].amount = __instance.cells[2].amount + componentInParent.currentLevel.processFactor;
+				__instance.cells[2].amount = __instance.cells[2].amount + furnace.currentLevel.processFactor;
 			}
 			ClientSend.ChestUpdate(__instance.id, 2, processedItemId, __instance.cells[2].amount);
 			return false;
@@ -27,13 +27,13 @@ namespace MuckUpgradeBuildings
 		[HarmonyPrefix]
 		public static bool startProcessingPrefix(FurnaceSync __instance)
 		{
-			UpgradableFurnace component = __instance.GetComponentInParent<UpgradableFurnace>();
-			component.currentFuel = __instance.cells[0];
-			component.currentMetal = __instance.cells[1];
-			ItemFuel fuel = component.currentFuel.fuel;
-			component.currentProcessTime = 0f;
-			component.timeToProcess = component.currentMetal.processTime / fuel.speedMultiplier / component.currentLevel.speedFactor;
-			component.processing = true;
+			UpgradableFurnace furnace = __instance.GetComponentInParent<UpgradableFurnace>();
+			furnace.currentFuel = __instance.cells[0];
+			furnace.currentMetal = __instance.cells[1];
+			ItemFuel fuel = furnace.currentFuel.fuel;
+			furnace.currentProcessTime = 0f;
+			furnace.timeToProcess = furnace.currentMetal.processTime / fuel.speedMultiplier / furnace.currentLevel.speedFactor;
+			furnace.processing = true;
 			return false;
 		}
 
@@ -41,14 +41,14 @@ namespace MuckUpgradeBuildings
 		[HarmonyPrefix]
 		public static bool useFuelPrefix(FurnaceSync __instance, InventoryItem fuelItem)
 		{
-			UpgradableFurnace component = __instance.GetComponentInParent<UpgradableFurnace>();
+			UpgradableFurnace furnace = __instance.GetComponentInParent<UpgradableFurnace>();
 			ItemFuel fuel = fuelItem.fuel;
 			if (fuel.currentUses > 0)
 			{
 				fuel.currentUses = 0;
 			}
 			fuel.currentUses--;
-			if (fuel.currentUses <= -fuel.maxUses * component.currentLevel.fuelFactor)
+			if (fuel.currentUses <= -fuel.maxUses * furnace.currentLevel.fuelFactor)
 			{
 				fuelItem.amount--;
 				fuel.currentUses = 0;
@@ -66,8 +66,8 @@ namespace MuckUpgradeBuildings
 		[HarmonyPrefix]
 		public static bool updatePrefix(FurnaceSync __instance)
 		{
-			UpgradableFurnace component = __instance.GetComponentInParent<UpgradableFurnace>();
-			if (!component.processing)
+			UpgradableFurnace furnace = __instance.GetComponentInParent<UpgradableFurnace>();
+			if (!furnace.processing)
 			{
 				return false;
 			}
@@ -75,15 +75,15 @@ namespace MuckUpgradeBuildings
 			{
 				return true;
 			}
-			component.currentProcessTime += Time.deltaTime;
+			furnace.currentProcessTime += Time.deltaTime;
 			if (FurnaceUI.Instance && OtherInput.Instance.currentChest == __instance)
 			{
-				FurnaceUI.Instance.processBar.transform.localScale = new Vector3(component.currentProcessTime / component.timeToProcess, 1f, 1f);
+				FurnaceUI.Instance.processBar.transform.localScale = new Vector3(furnace.currentProcessTime / furnace.timeToProcess, 1f, 1f);
 			}
-			if (component.currentProcessTime >= component.timeToProcess)
+			if (furnace.currentProcessTime >= furnace.timeToProcess)
 			{
 				__instance.ProcessItem();
-				component.currentProcessTime = 0f;
+				furnace.currentProcessTime = 0f;
 			}
 			return false;
 		}

@@ -126,12 +126,12 @@ namespace MuckUpgradeBuildings
 
 		public override void repair()
 		{
-			int num = System.Math.Min((int)(0.5 * this.hitable.maxHp), this.hitable.maxHp - this.hitable.hp);
-			this.hitable.hp += num;
+			int hp = System.Math.Min((int)(0.5 * this.hitable.maxHp), this.hitable.maxHp - this.hitable.hp);
+			this.hitable.hp += hp;
 			Object.Instantiate<GameObject>(BuildManager.Instance.buildFx, this.hitable.transform.position, Quaternion.identity);
 			Vector3 position = GameManager.players[LocalClient.instance.myId].transform.position + Vector3.up * 1.5f;
 			Vector3 dir = (position - this.hitable.transform.position).normalized;
-			Object.Instantiate<GameObject>(this.hitable.numberFx, this.hitable.transform.position, Quaternion.identity).GetComponent<HitNumber>().SetTextAndDir(-num, dir, HitEffect.None).GetComponentInChildren<TextMeshProUGUI>().text = "<color=green>+" + num.ToString() + "\n<color=red>-" + this.getRepairCost().ToString() + " " + this.getRepairItem();
+			Object.Instantiate<GameObject>(this.hitable.numberFx, this.hitable.transform.position, Quaternion.identity).GetComponent<HitNumber>().SetTextAndDir(-hp, dir, HitEffect.None).GetComponentInChildren<TextMeshProUGUI>().text = "<color=green>+" + hp.ToString() + "\n<color=red>-" + this.getRepairCost().ToString() + " " + this.getRepairItem();
 		}
 
 		public override void destroy()

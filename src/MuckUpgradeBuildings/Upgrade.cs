@@ -29,9 +29,9 @@ namespace MuckUpgradeBuildings
 				return;
 			}
 			Upgradable upgradable = null;
-			RaycastHit[] array = Physics.RaycastAll(PlayerMovement.Instance.playerCam.transform.position, PlayerMovement.Instance.playerCam.transform.forward, 5f);
-			Array.Sort<RaycastHit>(array, (RaycastHit x, RaycastHit y) => x.distance.CompareTo(y.distance));
-			foreach (RaycastHit raycastHit in array)
+			RaycastHit[] hits = Physics.RaycastAll(PlayerMovement.Instance.playerCam.transform.position, PlayerMovement.Instance.playerCam.transform.forward, 5f);
+			Array.Sort<RaycastHit>(hits, (RaycastHit x, RaycastHit y) => x.distance.CompareTo(y.distance));
+			foreach (RaycastHit raycastHit in hits)
 			{
 				Collider collider = raycastHit.collider;
 				upgradable = collider.GetComponent<Upgradable>();
@@ -80,7 +80,7 @@ namespace MuckUpgradeBuildings
 						break;
 					}
 				}
-				string text = Upgrade.canUpgrade ? string.Concat(new string[]
+				string upgradeText = Upgrade.canUpgrade ? string.Concat(new string[]
 				{
 					"Upgrade to ",
 					Upgrade.currentBuild.getNextLevelName(),
@@ -89,7 +89,7 @@ namespace MuckUpgradeBuildings
 					" ",
 					Upgrade.currentBuild.getUpgradeItem()
 				}) : ("Need " + upgradeCost.ToString() + " " + Upgrade.currentBuild.getUpgradeItem());
-				Upgrade.menuScript.changeUpgradeText(text);
+				Upgrade.menuScript.changeUpgradeText(upgradeText);
 			}
 			else
 			{
@@ -101,17 +101,17 @@ namespace MuckUpgradeBuildings
 				int repairItemID = Upgrade.currentBuild.getRepairItemID();
 				int repairCost = Upgrade.currentBuild.getRepairCost();
 				Upgrade.repairAmount = repairCost;
-				foreach (InventoryCell inventoryCell2 in InventoryUI.Instance.cells)
+				foreach (InventoryCell inventoryCell in InventoryUI.Instance.cells)
 				{
-					if (inventoryCell2.currentItem != null && inventoryCell2.currentItem.id == repairItemID && inventoryCell2.currentItem.amount >= repairCost)
+					if (inventoryCell.currentItem != null && inventoryCell.currentItem.id == repairItemID && inventoryCell.currentItem.amount >= repairCost)
 					{
 						Upgrade.canRepair = true;
-						Upgrade.repairCell = inventoryCell2;
+						Upgrade.repairCell = inventoryCell;
 						break;
 					}
 				}
-				string text2 = Upgrade.canRepair ? ("Repair\nwith " + repairCost.ToString() + " " + Upgrade.currentBuild.getRepairItem()) : ("Need " + repairCost.ToString() + " " + Upgrade.currentBuild.getRepairItem());
-				Upgrade.menuScript.changeRepairText(text2);
+				string repairText = Upgrade.canRepair ? ("Repair\nwith " + repairCost.ToString() + " " + Upgrade.currentBuild.getRepairItem()) : ("Need " + repairCost.ToString() + " " + Upgrade.currentBuild.getRepairItem());
+				Upgrade.menuScript.changeRepairText(repairText);
 			}
 			else
 			{

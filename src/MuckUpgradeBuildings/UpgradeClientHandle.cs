@@ -11,23 +11,23 @@ namespace MuckUpgradeBuildings
 		public static void HandleUpgrade(Packet packet)
 		{
 			int objId = packet.ReadInt(true);
-			Upgradable component = UpgradeClientHandle.findUpgradable(objId);
-			if (component == null)
+			Upgradable upgradable = UpgradeClientHandle.findUpgradable(objId);
+			if (upgradable == null)
 			{
 				return;
 			}
-			component.upgrade();
+			upgradable.upgrade();
 		}
 
 		public static void HandleRepair(Packet packet)
 		{
 			int objId = packet.ReadInt(true);
-			Upgradable component = UpgradeClientHandle.findUpgradable(objId);
-			if (component == null)
+			Upgradable upgradable = UpgradeClientHandle.findUpgradable(objId);
+			if (upgradable == null)
 			{
 				return;
 			}
-			component.repair();
+			upgradable.repair();
 		}
 
 		private static Upgradable findUpgradable(int objId)

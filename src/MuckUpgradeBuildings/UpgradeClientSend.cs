@@ -28,9 +28,9 @@ namespace MuckUpgradeBuildings
 					UpgradeClientSend.SendTCPData(packet);
 				}
 			}
-			catch (Exception arg)
+			catch (Exception exception)
 			{
-				Console.WriteLine(arg);
+				Console.WriteLine(exception);
 			}
 		}
 
@@ -44,9 +44,9 @@ namespace MuckUpgradeBuildings
 					UpgradeClientSend.SendTCPData(packet);
 				}
 			}
-			catch (Exception arg)
+			catch (Exception exception)
 			{
-				Console.WriteLine(arg);
+				Console.WriteLine(exception);
 			}
 		}
 	}

@@ -9,19 +9,19 @@ namespace MuckUpgradeBuildings
         [HarmonyPrefix]
         private static bool Prefix(string message)
         {
-            string[] array = message.Substring(1).Split(' ');
-            if (array[0].Equals("test"))
+            string[] words = message.Substring(1).Split(' ');
+            if (words[0].Equals("test"))
             {
                 ChatBox.Instance.AppendMessage(0, "trying to add ui", "Mod");
                 GameObject canvas = Object.FindObjectOfType<Canvas>().gameObject;
                 GameObject uiObject = Object.Instantiate(MuckUpgradeBuildings.upgradeMenuPrefab, canvas.transform);
                 MuckUpgradeBuildings.menuScript = uiObject.AddComponent<MenuScript>();
                 
-            }else if (array[0].Equals("credit"))
+            }else if (words[0].Equals("credit"))
             {
                 ChatBox.Instance.AppendMessage(0, "Upgrade Buildings Mod by SelvaVex", "SelvaVex");
                 ChatBox.Instance.AppendMessage(0, "Icons from OpenMoji CCBY", "SelvaVex");
-            }else if (array[0].Equals("start1337"))
+            }else if (words[0].Equals("start1337"))
             {
                 string[] items = {
                     "Rock",

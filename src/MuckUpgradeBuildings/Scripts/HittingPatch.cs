@@ -23,11 +23,11 @@ namespace MuckUpgradeBuildings
                 return true;
             }
 
-            float num = 1.2f + PlayerStatus.Instance.currentChunkArmorMultiplier;
-            RaycastHit[] array = Physics.SphereCastAll(__instance.playerCam.position + __instance.playerCam.forward * 0.1f, 3f, __instance.playerCam.forward, num, __instance.whatIsHittable);
-            Array.Sort(array, (RaycastHit x, RaycastHit y) => x.distance.CompareTo(y.distance));
-            if (array.Length < 1) { return false; }
-            foreach (RaycastHit raycastHit in array)
+            float range = 1.2f + PlayerStatus.Instance.currentChunkArmorMultiplier;
+            RaycastHit[] hits = Physics.SphereCastAll(__instance.playerCam.position + __instance.playerCam.forward * 0.1f, 3f, __instance.playerCam.forward, range, __instance.whatIsHittable);
+            Array.Sort(hits, (RaycastHit x, RaycastHit y) => x.distance.CompareTo(y.distance));
+            if (hits.Length < 1) { return false; }
+            foreach (RaycastHit raycastHit in hits)
             {
                 Collider collider = raycastHit.collider;
                 Upgradable upgradable = collider.GetComponent<Upgradable>();

@@ -133,10 +133,10 @@ namespace MuckUpgradeBuildings
             UnityEngine.MonoBehaviour.Instantiate(BuildManager.Instance.buildFx, hitable.transform.position, Quaternion.identity);
             Vector3 position = GameManager.players[LocalClient.instance.myId].transform.position + Vector3.up * 1.5f;
             Vector3 normalized = (position - hitable.transform.position).normalized;
-            HitNumber component = UnityEngine.Object.Instantiate(hitable.numberFx, hitable.transform.position, Quaternion.identity).GetComponent<HitNumber>();
-            component.SetTextAndDir(-hp, normalized, HitEffect.None);
-            TextMeshProUGUI componentInChildren = component.GetComponentInChildren<TextMeshProUGUI>();
-            componentInChildren.text = "<color=green>+" + hp.ToString() + "\n<color=red>-" + getRepairCost() + " " + getRepairItem();
+            HitNumber hitNumber = UnityEngine.Object.Instantiate(hitable.numberFx, hitable.transform.position, Quaternion.identity).GetComponent<HitNumber>();
+            hitNumber.SetTextAndDir(-hp, normalized, HitEffect.None);
+            TextMeshProUGUI hitNumberText = hitNumber.GetComponentInChildren<TextMeshProUGUI>();
+            hitNumberText.text = "<color=green>+" + hp.ToString() + "\n<color=red>-" + getRepairCost() + " " + getRepairItem();
         }
 
         public override void destroy()
