@@ -33,8 +33,7 @@ namespace MuckUpgradeBuildings
 			Array.Sort<RaycastHit>(hits, (RaycastHit x, RaycastHit y) => x.distance.CompareTo(y.distance));
 			foreach (RaycastHit raycastHit in hits)
 			{
-				Collider collider = raycastHit.collider;
-				upgradable = collider.GetComponent<Upgradable>();
+				upgradable = raycastHit.collider.GetComponent<Upgradable>();
 				if (upgradable != null)
 				{
 					break;
@@ -80,15 +79,7 @@ namespace MuckUpgradeBuildings
 						break;
 					}
 				}
-				string upgradeText = Upgrade.canUpgrade ? string.Concat(new string[]
-				{
-					"Upgrade to ",
-					Upgrade.currentBuild.getNextLevelName(),
-					"\nwith ",
-					upgradeCost.ToString(),
-					" ",
-					Upgrade.currentBuild.getUpgradeItem()
-				}) : ("Need " + upgradeCost.ToString() + " " + Upgrade.currentBuild.getUpgradeItem());
+				string upgradeText = Upgrade.canUpgrade ? ("Upgrade to " + Upgrade.currentBuild.getNextLevelName() + "\nwith " + upgradeCost.ToString() + " " + Upgrade.currentBuild.getUpgradeItem()) : ("Need " + upgradeCost.ToString() + " " + Upgrade.currentBuild.getUpgradeItem());
 				Upgrade.menuScript.changeUpgradeText(upgradeText);
 			}
 			else
@@ -131,11 +122,9 @@ namespace MuckUpgradeBuildings
 			Debug.Log("Upgrade: " + Upgrade.menuScript.getSelected().ToString());
 			MenuScript.MenuOptions selected = Upgrade.menuScript.getSelected();
 			Upgrade.menuScript.hide();
-			Upgrade.menuOpen = false;
 			if (Upgrade.canUpgrade && selected == MenuScript.MenuOptions.Upgrade)
 			{
-				int id = Upgrade.currentBuild.getHitable().GetId();
-				UpgradeClientSend.HandleUpgrade(id);
+				UpgradeClientSend.HandleUpgrade(Upgrade.currentBuild.getHitable().GetId());
 				if (Upgrade.upgradeCell.currentItem.amount > Upgrade.upgradeAmount)
 				{
 					Upgrade.upgradeCell.currentItem.amount -= Upgrade.upgradeAmount;

@@ -29,8 +29,7 @@ namespace MuckUpgradeBuildings
             if (hits.Length < 1) { return false; }
             foreach (RaycastHit raycastHit in hits)
             {
-                Collider collider = raycastHit.collider;
-                Upgradable upgradable = collider.GetComponent<Upgradable>();
+                Upgradable upgradable = raycastHit.collider.GetComponent<Upgradable>();
                 if (upgradable != null)
                 {
                     //valid object but check if repair possible

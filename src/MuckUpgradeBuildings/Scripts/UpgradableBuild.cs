@@ -135,8 +135,7 @@ namespace MuckUpgradeBuildings
             Vector3 normalized = (position - hitable.transform.position).normalized;
             HitNumber hitNumber = UnityEngine.Object.Instantiate(hitable.numberFx, hitable.transform.position, Quaternion.identity).GetComponent<HitNumber>();
             hitNumber.SetTextAndDir(-hp, normalized, HitEffect.None);
-            TextMeshProUGUI hitNumberText = hitNumber.GetComponentInChildren<TextMeshProUGUI>();
-            hitNumberText.text = "<color=green>+" + hp.ToString() + "\n<color=red>-" + getRepairCost() + " " + getRepairItem();
+            hitNumber.GetComponentInChildren<TextMeshProUGUI>().text = "<color=green>+" + hp.ToString() + "\n<color=red>-" + getRepairCost() + " " + getRepairItem();
         }
 
         public override void destroy()
